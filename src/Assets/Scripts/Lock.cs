@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Lock : MonoBehaviour
+{
+    void Awake()
+    {
+        var number = int.Parse(transform.parent.name);
+        gameObject.SetActive(number > UserData.UnlockedLevel);
+    }
+}

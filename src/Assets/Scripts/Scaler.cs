@@ -29,6 +29,14 @@ public class Scaler : MonoBehaviour
 	    }
 	}
 	
+	void OnEnable () 
+    {
+		if (Execute == Execution.OnEnable)
+		{
+		    Scale();
+		}
+	}
+	
 	void Start () 
     {
 		if (Execute == Execution.OnStart)

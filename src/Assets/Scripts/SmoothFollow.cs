@@ -59,7 +59,7 @@ public class SmoothFollow : MonoBehaviour
         {
             transform.LookAt(target);
         }
-        if(UserData.Control==enControlType.Gyro)
+        if(UserData.Control==ControlType.TiltControl)
         {
         transform.rotation=Quaternion.Euler(transform.eulerAngles.x,transform.eulerAngles.y,transform.eulerAngles.z+Mathf.Clamp(Input.acceleration.x,-1,1)*10);
         }

@@ -191,7 +191,7 @@ public class Acar : Car
 	{
 		TorqueInput = _braking ? -1 : TorqueInput;//braking
 		//based on the selected controller.
-		if (UserData.Control == UserData.ControlForce.Panel)
+		if (UserData.Control == ControlType.TiltControl)
 		{
 			//tilt steering.
 			SteerInput = Mathf.Clamp(Input.acceleration.x, -1, 1);

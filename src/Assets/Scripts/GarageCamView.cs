@@ -1,0 +1,4 @@
+public enum GarageCamView
+{
+    Default, Car
+}

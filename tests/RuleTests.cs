@@ -70,7 +70,9 @@ public class RuleTests
     [Fact]
     public void NextDoesNothingAtTheLastLevel()
     {
-        var play = Unlocked(3).Race(3).Do("click GameUI ButtonClicks Next", "wait 3.1");
+        var play = Unlocked(3).Race(3);
+        Assert.Equal("> click GameUI ButtonClicks Next\n", play.Log(() => play.Do("click GameUI ButtonClicks Next")).Replace("\r", ""));
+        play.Do("wait 3.1");
         Assert.Equal(3, GameTools.CurrentLevel.Number);
         Assert.False(LoadingScript.Instance.gameObject.activeSelf);
     }
@@ -82,8 +84,9 @@ public class RuleTests
         var fill = GameplayUI.Instance.NitroStateSprite;
         Assert.True(fill.fillAmount <= 0);
         Assert.False(Acar.Instance.NitroParticle.isPlaying);
-        play.Do("click GameUI ButtonClicks Nitro", "wait 1");
+        play.Do("click GameUI ButtonClicks Nitro", "wait 0.02");
         Assert.False(Acar.Instance.NitroParticle.isPlaying);
+        play.Do("wait 1");
         Assert.InRange(fill.fillAmount, 0.005f, 0.015f);
     }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -47,6 +48,8 @@ public class Play
         GameTools.CurrentLevel = null;
         GameTools.Paused = false;
         LoadingScript.LevelName = "Garage";
+        foreach (var field in typeof(UserData).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            field.SetValue(null, field.FieldType == typeof(int) ? 1 : ControlType.SteerControl);
         _shell = new Shell(Output);
     }
 

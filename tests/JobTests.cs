@@ -151,11 +151,16 @@ public class JobTests
         play.Do("wait 0.02");
         Assert.NotEqual(0, ai.DetailsForAi._avoidSteer);
 
-        ai.DetailsForAi._stuckTimer = carAi._stuckTimer = 0;
-        play.Do($"move {ai.name} 0 0 -42 180", "wait 1.9");
-        Assert.Equal(180, ai.transform.eulerAngles.y, 1);
-        play.Do("wait 0.2");
-        Assert.Equal(90, ai.transform.eulerAngles.y, 1);
+        foreach (Behaviour stuckCheck in new Behaviour[] { ai, carAi })
+        {
+            ai.enabled = carAi.enabled = false;
+            stuckCheck.enabled = true;
+            ai.DetailsForAi._stuckTimer = carAi._stuckTimer = 0;
+            play.Do($"move {ai.name} 0 0 -42 180", "wait 1.9");
+            Assert.Equal(180, ai.transform.eulerAngles.y, 1);
+            play.Do("wait 0.2");
+            Assert.Equal(90, ai.transform.eulerAngles.y, 1);
+        }
     }
 
     [Fact]

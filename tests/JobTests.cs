@@ -121,6 +121,7 @@ public class JobTests
         Assert.True(Camera.main.fieldOfView > 60);
         Assert.True((Camera.main.transform.position - car.transform.position).magnitude < 10);
         Assert.Equal(car.transform.position.x, Shell.Find("MiniMapCam").transform.position.x, 2);
+        Assert.InRange(Shell.Find("Sky").transform.position.x - Camera.main.transform.position.x, -1, 1);
         play.Do("click GameUI ButtonClicks EndNitro", "click GameUI ButtonClicks Left", "wait 0.2");
         Assert.False(car.NitroParticle.isPlaying);
         Assert.True(car.wheels[0].ACollider.steerAngle < 0);

@@ -87,7 +87,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag => gameObject.tag;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>()
@@ -185,8 +184,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         internal Transform Root => _parent == null ? this : _parent.Root;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
 
         public Transform parent
         {

@@ -83,7 +83,7 @@ namespace UnityEngine
     public struct WheelHit
     {
         public Vector3 point;
-        public float sidewaysSlip, forwardSlip;
+        public float sidewaysSlip;
         public Collider collider;
     }
 
@@ -110,7 +110,6 @@ namespace UnityEngine
             hit.point = h.point;
             hit.collider = h.collider;
             hit.sidewaysSlip = BodySpeed.x;
-            hit.forwardSlip = 0;
             return true;
         }
 

@@ -281,7 +281,7 @@ public class JobTests
         try
         {
             var play = new Play();
-            play.Until(() => GameManager.Instance.MainAdsReady && GameManager.Instance.BackscreenAdsReady);
+            play.Do("wait 0.2");
             Assert.Equal(new[] { "com.one", "com.two" }, GameManager.Instance.MainAds.Select(slot => slot.Single().AdUrl.Split('=')[1]));
             Assert.Equal(new[] { "com.b1", "com.b3", "com.b4" }, GameManager.Instance.BackscreenAds.Select(ad => ad.AdUrl.Split('=')[1]));
             play.Menu().Do("wait 0.1");

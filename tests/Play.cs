@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -92,14 +91,4 @@ public class Play
     public Play Lap(string car) => Pass(car, Enumerable.Range(0, Waypoints.Length).ToArray());
 
     public static string Ai => RaceManager.Instance._cars.OfType<AICar>().First().name;
-
-    public void Until(Func<bool> done)
-    {
-        for (var i = 0; i < 500 && !done(); i++)
-        {
-            Do("wait 0.02");
-            Thread.Sleep(10);
-        }
-        Assert.True(done());
-    }
 }

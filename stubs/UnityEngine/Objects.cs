@@ -169,7 +169,7 @@ namespace UnityEngine
                 if (frame >= Host.frame) return false;
                 if (wait is WaitForSeconds) return Time.time >= until - 1e-4f;
                 if (wait is AsyncOperation op) return op.isDone;
-                if (wait is WWW www) return www.isDone;
+                if (wait is WWW www) return www.Finish();
                 return true;
             }
         }

@@ -101,18 +101,18 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly string _url;
-        volatile bool _done;
+        readonly Task _download;
         byte[] _bytes;
 
         public string error { get; private set; }
-        public bool isDone => _done;
+        public bool isDone => _download.IsCompleted;
         public string text => _bytes == null ? string.Empty : System.Text.Encoding.UTF8.GetString(_bytes);
         public Texture2D texture => new Texture2D { name = _url, bytes = _bytes };
 
         public WWW(string url)
         {
             _url = url;
-            Task.Run(async () =>
+            _download = Task.Run(async () =>
             {
                 try
                 {
@@ -126,9 +126,10 @@ namespace UnityEngine
                     }
                 }
                 catch (Exception e) { error = e.Message; }
-                _done = true;
             });
         }
+
+        internal bool Finish() => _download.Wait(TimeSpan.FromSeconds(30));
 
         public void Dispose() { }
     }

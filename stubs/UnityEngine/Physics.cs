@@ -84,7 +84,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public float sidewaysSlip;
-        public Collider collider;
     }
 
     public class WheelCollider : Collider
@@ -108,7 +107,6 @@ namespace UnityEngine
             var from = transform.TransformPoint(center);
             if (!Physics.Cast(from, -transform.up, radius + suspensionDistance, ~0, c => c.attachedRigidbody != own || !own, out var h)) return false;
             hit.point = h.point;
-            hit.collider = h.collider;
             hit.sidewaysSlip = BodySpeed.x;
             return true;
         }

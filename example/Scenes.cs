@@ -120,7 +120,7 @@ public static class Scenes
             Add<ParticleSystem>(Go("Smoke", go.transform));
             car.wheels.Add(new Wheel { ACollider = collider, WheelTransform = Go("Mesh" + wheel, root.transform, x, 0.4f, z).transform, Type = z > 0 ? WheelType.FRONT : WheelType.Rear });
         }
-        var ai = new AiDetails { Distance = 8, OriginDelta = new Vector3(0, 0.5f, 0), StraightSideSensorsDelta = 1, ForwardSensorLength = 15, ForwardSideSensorLength = 10, AvoidSenstivity = 0.5f, ObstacleLayerMask = 1 << WallLayer };
+        var ai = new AiDetails { Distance = 8, OriginDelta = new Vector3(0, 0.5f, 0), StraightSideSensorsDelta = 1, SidewaySensorLength = 5, ForwardSensorLength = 15, ForwardSideSensorLength = 10, AvoidSenstivity = 0.5f, ObstacleLayerMask = 1 << WallLayer };
         if (!player)
         {
             ((AICar)car).DetailsForAi = ai;
@@ -128,6 +128,7 @@ public static class Scenes
             carAi.Distance = ai.Distance;
             carAi.OriginDelta = ai.OriginDelta;
             carAi.StraightSideSensorsDelta = ai.StraightSideSensorsDelta;
+            carAi.SidewaySensorLength = ai.SidewaySensorLength;
             carAi.ForwardSensorLength = ai.ForwardSensorLength;
             carAi.ForwardSideSensorLength = ai.ForwardSideSensorLength;
             carAi.AvoidSenstivity = ai.AvoidSenstivity;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -80,6 +81,9 @@ public class JobTests
         var play = new Play().Garage().Do("click GarageUI ButtonClicks Right", "click Menu MenuButtonsClicks Start");
         Assert.Contains("PopUp/Title: \"Locked\"", play.Screen());
         Assert.DoesNotContain("PopUp", play.Do("click PopUp Okay").Screen());
+        play = new Play(play.Prefs).Garage();
+        Assert.Equal(1, Garage.Instance.CurrentIndex);
+        Assert.Equal(0, GameManager.Instance.PlayerCarIndex);
         play.Do("click GarageUI ButtonClicks Left", "click Menu MenuButtonsClicks Start");
         Assert.Contains("Loading/Text", play.Screen());
         Assert.Contains("scene Race", play.Do("wait 3.1").Screen());
@@ -151,12 +155,24 @@ public class JobTests
         ai.DetailsForAi._rayTimer = 2;
         play.Do("wait 0.02");
         Assert.NotEqual(0, ai.DetailsForAi._avoidSteer);
+        play.Do($"move {ai.name} 63 0 35 0");
+        ai.DetailsForAi._rayTimer = 2;
+        typeof(CarAI).GetField("_rayTimer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(carAi, 2f);
+        play.Do("wait 0.02");
+        Assert.True(ai.DetailsForAi._avoidSteer < 0);
+        Assert.True(carAi._avoidSteer < 0);
 
         foreach (Behaviour stuckCheck in new Behaviour[] { ai, carAi })
         {
             ai.enabled = carAi.enabled = false;
             stuckCheck.enabled = true;
             ai.DetailsForAi._stuckTimer = carAi._stuckTimer = 0;
+            play.Do($"move {ai.name} 0 0 -42 180", "wait 1.5");
+            ai.VelocityMagnitude = 1;
+            ai.rigidbody.velocity = ai.transform.forward;
+            play.Do("wait 0.02");
+            ai.VelocityMagnitude = 0;
+            ai.rigidbody.velocity = Vector3.zero;
             play.Do($"move {ai.name} 0 0 -42 180", "wait 1.9");
             Assert.Equal(180, ai.transform.eulerAngles.y, 1);
             play.Do("wait 0.2");
@@ -311,6 +327,10 @@ public class JobTests
         Garage.Instance.StartCoroutine(GameTools.ChangeFieldOfView(70));
         play.Do("wait 1");
         Assert.Equal(70, Camera.main.fieldOfView);
+        Garage.Instance.StartCoroutine(GameTools.ChangeFieldOfView(55));
+        play.Do("wait 1");
+        Assert.Equal(55, Camera.main.fieldOfView);
+        Assert.Equal(36, GameTools.Convert_Meters_Per_Second_To_Kilometers_Per_Hour(10), 3);
     }
 
     [Fact]

@@ -54,8 +54,11 @@ public class RuleTests
     {
         var play = new Play().Race().Do("move Player 300 0 0 45", "wait 4.9");
         Assert.Equal(45, Acar.Instance.transform.eulerAngles.y, 1);
+        Acar.Instance.rigidbody.angularVelocity = Vector3.up;
         play.Do("wait 0.2");
         Assert.NotEqual(45, Acar.Instance.transform.eulerAngles.y, 1);
+        Assert.Equal(-60, Acar.Instance.transform.position.x, 1);
+        Assert.Equal(Vector3.zero, Acar.Instance.rigidbody.angularVelocity);
     }
 
     [Fact]

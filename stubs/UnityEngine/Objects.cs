@@ -69,7 +69,9 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component, new()
         {
-            var c = new T { gameObject = this };
+            T c;
+            try { Screen.constructing = true; c = new T { gameObject = this }; }
+            finally { Screen.constructing = false; }
             components.Add(c);
             if (InScene && !Host.building && activeInHierarchy && c is Behaviour b) Host.Wake(b);
             return c;

@@ -32,7 +32,13 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width = 1280, height = 720, sleepTimeout;
+        internal static bool constructing;
+        public static int sleepTimeout;
+        public static int width => Outside("width", 1280);
+        public static int height => Outside("height", 720);
+
+        static int Outside(string name, int value) => constructing
+            ? throw new InvalidOperationException("get_" + name + " is not allowed to be called from a MonoBehaviour constructor") : value;
     }
 
     public static class Debug

@@ -50,6 +50,7 @@ public class CarAI : MonoBehaviour
         }
         else
         {
+            _stuckTimer = 0;
             _acar.TorqueInput = 1;
             _dontSteer = false;
         }
@@ -66,6 +67,8 @@ public class CarAI : MonoBehaviour
         _avoidSteer = 0f;
 
         RaycastHit hit;
+        _hitRight = Physics.Raycast(transform.position + OriginDelta, transform.right, out hit, SidewaySensorLength, ObstacleLayerMask);
+        _hitLeft = Physics.Raycast(transform.position + OriginDelta, -transform.right, out hit, SidewaySensorLength, ObstacleLayerMask);
 
         if (Physics.Raycast(transform.position + OriginDelta + transform.right * StraightSideSensorsDelta, transform.forward, out hit, ForwardSideSensorLength, ObstacleLayerMask))
         {
@@ -149,6 +152,8 @@ public class CarAI : MonoBehaviour
         _avoidSteer = 0f;
 
         RaycastHit hit;
+        _hitRight = Physics.Raycast(transform.position + OriginDelta, transform.right, out hit, SidewaySensorLength, ObstacleLayerMask);
+        _hitLeft = Physics.Raycast(transform.position + OriginDelta, -transform.right, out hit, SidewaySensorLength, ObstacleLayerMask);
 
         if (Physics.Raycast(transform.position + OriginDelta + transform.right * StraightSideSensorsDelta, transform.forward, out hit, ForwardSideSensorLength, ObstacleLayerMask))
         {

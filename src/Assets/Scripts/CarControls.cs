@@ -151,6 +151,7 @@ public class Car : MonoBehaviour
     public void Reset()
     {
         carRigidbody.velocity = Vector3.zero;
+        carRigidbody.angularVelocity = Vector3.zero;
         int targetTransform = 0;
         if (this is Acar)
             targetTransform = Acar.Instance.CurrentPathObject;
@@ -164,6 +165,7 @@ public class Car : MonoBehaviour
             targetTransform = TheSpline.path.Count - 1;
 
         transform.rotation = TheSpline.path[targetTransform].rotation;
+        transform.position = TheSpline.path[targetTransform].position;
         RaycastHit hit;
 
         var LeftDistance = 0f;

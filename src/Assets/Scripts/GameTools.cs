@@ -29,7 +29,7 @@ public class GameTools : MonoBehaviour
     {
         while(Mathf.Abs(Camera.main.fieldOfView - value) > 0.1f)
         {
-            Camera.main.fieldOfView += Time.deltaTime * 20f;
+            Camera.main.fieldOfView = Mathf.MoveTowards(Camera.main.fieldOfView, value, Time.deltaTime * 20f);
             yield return null;
         }
         Camera.main.fieldOfView = value;
@@ -42,7 +42,7 @@ public class GameTools : MonoBehaviour
 
     public static float Convert_Meters_Per_Second_To_Kilometers_Per_Hour(float value)
     {
-        return value * 7.6f;
+        return value * 3.6f;
     }
 
     internal static void Log(object message)

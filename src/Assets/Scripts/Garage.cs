@@ -13,8 +13,8 @@ public class Garage : MonoBehaviour
     public Vector3 Position;
     [HideInInspector]
     public Quaternion Rotation;
-    private readonly float _horizontalDelta=180f / Screen.width;
-    private readonly float _verticalDelta=180f / Screen.height;
+    private float _horizontalDelta;
+    private float _verticalDelta;
     private Vector3 _mousePosition;
     private Vector3 _toEuler;
     private bool _clicked;
@@ -28,6 +28,8 @@ public class Garage : MonoBehaviour
         Instance = this;
         Position = transform.position;
         Rotation = transform.rotation;
+        _horizontalDelta = 180f / Screen.width;
+        _verticalDelta = 180f / Screen.height;
         Cars = Cars.OrderBy(car => car.TopSpeed).ToList();
         audio.volume = UserData.Music;
     }
@@ -52,7 +54,8 @@ public class Garage : MonoBehaviour
         CurrentIndex = index;
         ChangeCar(index);
         _currentViewCar = Cars[index];
-        GameManager.Instance.PlayerCarIndex = index;
+        if (index <= UserData.UnlockedLevel / 2)
+            GameManager.Instance.PlayerCarIndex = index;
         GarageUI.Instance.TheLock.SetActive(CurrentIndex > UserData.UnlockedLevel / 2);
         enabled = false;
     }

@@ -37,6 +37,7 @@ public class AICar : Car
 		//else just keeps going.
 		else
 		{
+			DetailsForAi._stuckTimer = 0;
 			TorqueInput = 1;
 			DetailsForAi._dontSteer = false;
 		}
@@ -80,6 +81,8 @@ public class AICar : Car
 		DetailsForAi._rayTimer = 0;
 		DetailsForAi._avoidSteer = 0;
 		RaycastHit hit;
+		DetailsForAi._hitRight = Physics.Raycast(transform.position + DetailsForAi.OriginDelta, transform.right, out hit, DetailsForAi.SidewaySensorLength, DetailsForAi.ObstacleLayerMask);
+		DetailsForAi._hitLeft = Physics.Raycast(transform.position + DetailsForAi.OriginDelta, -transform.right, out hit, DetailsForAi.SidewaySensorLength, DetailsForAi.ObstacleLayerMask);
 		
 		//ray function to detect and avoid the obstacles
 		//right forward ray.

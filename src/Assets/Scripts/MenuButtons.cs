@@ -53,7 +53,7 @@ public class MenuButtons : MonoBehaviour {
 
     public void LevelButtonsClick(int index)
     {
-        Singleton<ButtonClickSound>.Instance.Click();
+        ButtonClickSound.Instance.Click();
         var l = LevelButtons[index - 1];
         if (UserData.UnlockedLevel < l.Level.Number) return;
         
@@ -66,7 +66,7 @@ public class MenuButtons : MonoBehaviour {
 
     public void MenuButtonsClicks(string message)
     {
-        Singleton<ButtonClickSound>.Instance.Click();
+        ButtonClickSound.Instance.Click();
         switch (message)
         {
             case "Settings":

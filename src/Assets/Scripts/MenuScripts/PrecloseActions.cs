@@ -17,7 +17,7 @@ public class PrecloseActions : MonoBehaviour
                 {
                     Time.timeScale = 1f;
                 }
-                    Singleton<GameManager>.Instance.Preclose = false;
+                    GameManager.Instance.Preclose = false;
                     AdMob_Manager.Instance.showBanner(true, false);
                 GoogleAnalytics.Instance.LogEvent("Back Screen", "No Clicks");
                 AudioListener.volume=1f;
@@ -26,9 +26,9 @@ public class PrecloseActions : MonoBehaviour
                 break;
             case "Rate":
                 GoogleAnalytics.Instance.LogEvent("Back Screen", "Rate Clicks");
-                Singleton<GameManager>.Instance.Preclose = false;
+                GameManager.Instance.Preclose = false;
                 AdMob_Manager.Instance.showBanner(true, false);
-                Application.OpenURL(Singleton<GameManager>.Instance.GameUrl + Singleton<GameManager>.Instance.BundleId);
+                Application.OpenURL(GameManager.Instance.GameUrl + GameManager.Instance.BundleId);
                 if(!GameTools.Paused)
                 {
                 Time.timeScale=1f;

@@ -78,9 +78,9 @@ public class RaceManager : MonoBehaviour
         {
             if (i == PlayerIndex)
             {
-                    _cars.Add((Instantiate(Singleton<GameManager>.Instance.PlayerCars[Singleton<GameManager>.Instance.PlayerCarIndex]) as GameObject).GetComponent<Car>());
+                    _cars.Add((Instantiate(GameManager.Instance.PlayerCars[GameManager.Instance.PlayerCarIndex]) as GameObject).GetComponent<Car>());
                     _cars.Last().name = "Player";
-                    _cars.Last().MiniMap.material.color = Singleton<GameManager>.Instance.MiniMapColors[i];
+                    _cars.Last().MiniMap.material.color = GameManager.Instance.MiniMapColors[i];
             }
                     
             else
@@ -88,7 +88,7 @@ public class RaceManager : MonoBehaviour
                 var randomIndex = Random.Range(0, 9);
                 _cars.Add((Instantiate(AiCars[randomIndex]) as GameObject).GetComponent<Car>());
                 _cars.Last().name = _cars.Last().name.Remove(_cars.Last().name.Length - 7, 7) + i;
-                _cars.Last().MiniMap.material.color = Singleton<GameManager>.Instance.MiniMapColors[i];
+                _cars.Last().MiniMap.material.color = GameManager.Instance.MiniMapColors[i];
             }
         }
         

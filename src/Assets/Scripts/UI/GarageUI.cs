@@ -38,7 +38,7 @@ public class GarageUI : MonoBehaviour {
 
     public void ButtonClicks(string message)
     {
-        Singleton<ButtonClickSound>.Instance.Click();
+        ButtonClickSound.Instance.Click();
         switch (message)
         {
             case "BackFromCarView":
@@ -75,7 +75,7 @@ public class GarageUI : MonoBehaviour {
 
     public void ColorButtons(int index)
     {
-        Singleton<ButtonClickSound>.Instance.Click();
+        ButtonClickSound.Instance.Click();
         Garage.Instance.ChangeColor(index);
     }
 

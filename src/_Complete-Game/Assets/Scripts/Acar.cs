@@ -53,7 +53,7 @@ public class Acar : Car
 		base.Start();
 		
 		TheSpline = PathScript.Instance.Interfaces[2];
-		_driftCoef = Singleton<GameManager>.Instance.PlayerCarIndex < 3 ? 0.0320f : Singleton<GameManager>.Instance.PlayerCarIndex * 0.011f;
+		_driftCoef = GameManager.Instance.PlayerCarIndex < 3 ? 0.0320f : GameManager.Instance.PlayerCarIndex * 0.011f;
 		_driftCoef = Mathf.Clamp(_driftCoef, 0.03f, 0.06f);
 		smoothFollow = Camera.main.GetComponent<SmoothFollow>();
 		_camView = Camera.main.fieldOfView;

@@ -99,14 +99,14 @@ public class GameManager : Singleton<GameManager>
         var mainAdsContainer = new List<IasMainBannerDetails>();
         foreach (JSONNode node in sorted)
         {
-            JSONNode sloturl = node["adurl"];
-            JSONNode slotimg = node["imgurl"];
-            JSONNode slotid = node["slotid"];
-            if (((string) sloturl).Contains(BundleId)) continue;
+            string sloturl = node["adurl"];
+            string slotimg = node["imgurl"];
+            string slotid = node["slotid"];
+            if (sloturl.Contains(BundleId)) continue;
 
-            var imgWww = new WWW((string) slotimg);
+            var imgWww = new WWW(slotimg);
             yield return imgWww;
-            mainAdsContainer.Add(new IasMainBannerDetails((string) sloturl, imgWww.texture, int.Parse(((string) slotid)[0].ToString())));
+            mainAdsContainer.Add(new IasMainBannerDetails(sloturl, imgWww.texture, int.Parse(slotid[0].ToString())));
             imgWww.Dispose();
         }
 

@@ -100,7 +100,7 @@ public class MenuButtons : MonoBehaviour {
                 break;
 
             case "Control":
-                UserData.Control = (ControlType)(UserData.Control == ControlType.SteerControl ? 0 : 1);
+                UserData.Control = UserData.Control == ControlType.SteerControl ? ControlType.TiltControl : ControlType.SteerControl;
                 ControlButton.ChangeSprite(UserData.Control == ControlType.TiltControl);
                 break;
 

@@ -190,7 +190,7 @@ public class RaceManager : MonoBehaviour
                 {
                     if (_cars[j].Lap == LapWaypoints[i].Lap)
                     {
-                        splittedList[splittedList.Count - 1].Add((_cars[j]));
+                        splittedList[splittedList.Count - 1].Add(_cars[j]);
                     }
                 }
             }

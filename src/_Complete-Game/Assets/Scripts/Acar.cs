@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -32,7 +31,6 @@ public class Acar : Car
 	float _driftCoef;	//drifting angle depending on the car drifting capabilities.
 	float _resetTimer;	//waiting time before resapwning.
 	float _camView;	//field of view for the effect.
-	StringBuilder stringBuilder;	//string builder to write speedometer.
 	SmoothFollow smoothFollow;
 	#endregion
 	#region Ai
@@ -98,8 +96,7 @@ public class Acar : Car
 			}
 		}
 		//Setting label and fills.
-		stringBuilder = new StringBuilder(Mathf.RoundToInt(VelocityMagnitude * 2.5f) + "  KM/H");
-		GameplayUI.Instance.SpeedLabel.text = stringBuilder.ToString();
+		GameplayUI.Instance.SpeedLabel.text = Mathf.RoundToInt(VelocityMagnitude * 2.5f) + "  KM/H";
 		GameplayUI.Instance.NitroStateSprite.fillAmount = Nitro;
 		
 		if (DisableNitroEffect)

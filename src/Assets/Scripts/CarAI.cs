@@ -127,12 +127,12 @@ public class CarAI : MonoBehaviour
 
     void GetSteer()
     {
-        Vector3 path = transform.InverseTransformPoint(_acar.TheSpline.path[CurrentPathObject].position);
+        Vector3 relative = transform.InverseTransformPoint(_acar.TheSpline.path[CurrentPathObject].position);
 
-        float newSteer = ((path.x / path.magnitude) + _avoidSteer);
+        float newSteer = ((relative.x / relative.magnitude) + _avoidSteer);
         if (!_dontSteer)
             _acar.SteerInput = newSteer;
-        if (path.magnitude <= Distance)
+        if (relative.magnitude <= Distance)
         {
             CurrentPathObject++;
 

@@ -152,20 +152,20 @@ public class Car : MonoBehaviour
     {
         carRigidbody.velocity = Vector3.zero;
         carRigidbody.angularVelocity = Vector3.zero;
-        int targetTransform = 0;
+        int pointIndex = 0;
         if (this is Acar)
-            targetTransform = Acar.Instance.CurrentPathObject;
+            pointIndex = Acar.Instance.CurrentPathObject;
         else
-            targetTransform = (this as AICar).DetailsForAi.CurrentPathObject;
-        if (targetTransform > 0)
-            targetTransform -= 1;
-        else if (targetTransform < 0)
-            targetTransform = 0;
+            pointIndex = (this as AICar).DetailsForAi.CurrentPathObject;
+        if (pointIndex > 0)
+            pointIndex -= 1;
+        else if (pointIndex < 0)
+            pointIndex = 0;
         else
-            targetTransform = TheSpline.path.Count - 1;
+            pointIndex = TheSpline.path.Count - 1;
 
-        transform.rotation = TheSpline.path[targetTransform].rotation;
-        transform.position = TheSpline.path[targetTransform].position;
+        transform.rotation = TheSpline.path[pointIndex].rotation;
+        transform.position = TheSpline.path[pointIndex].position;
         RaycastHit hit;
 
         var LeftDistance = 0f;
@@ -224,7 +224,7 @@ public class Car : MonoBehaviour
         VelocityMagnitude = speed.magnitude;
         RPM = wheels[0].ACollider.rpm;
 
-        AplyTorque(speed);
+        ApplyTorque(speed);
 
         WheelAlign(_canSteer, speed);
 
@@ -243,7 +243,7 @@ public class Car : MonoBehaviour
         }
     }
 
-    protected void AplyTorque(Vector3 speed)
+    protected void ApplyTorque(Vector3 speed)
     {
         if (Mathf.Abs(GetCurrentMPH()) < 1f)
         {

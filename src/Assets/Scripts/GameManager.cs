@@ -137,7 +137,7 @@ public class GameManager : Singleton<GameManager>
 
         while (true)
         {
-            List<IasMainBannerDetails> ad = mainList.Where(iasMainBannerDetailse => iasMainBannerDetailse.SlotId == currentIndex).ToList();
+            List<IasMainBannerDetails> ad = mainList.Where(banner => banner.SlotId == currentIndex).ToList();
             if (ad.Count > 0)
             {
                 splittedList.Add(ad);

@@ -98,7 +98,7 @@ public class GameplayUI : MonoBehaviour
                     if (PlayerPrefs.GetInt(GameTools.TouchTutorialShown, 0) == 0)
                     {
                         PlayerPrefs.SetInt(GameTools.TouchTutorialShown, 1);
-                        Instance.TouchTutorial.SetActive(true);
+                        TouchTutorial.SetActive(true);
                     }
                     else
                     {

@@ -34,9 +34,9 @@ public class MouseDrag : MonoBehaviour {
         Acar.Instance.SteerInput = Mathf.Clamp(-_direction * drag.y * _coef * 0.025f, -1, 1);
     }
 
-    void OnPress(bool presssed)
+    void OnPress(bool pressed)
     {
-        if (!presssed)
+        if (!pressed)
         {
             transform.rotation = Quaternion.identity;
             Acar.Instance.SteerInput = 0;

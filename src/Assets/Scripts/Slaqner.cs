@@ -12,10 +12,10 @@ public class Slaqner : MonoBehaviour
     }
     IEnumerator Anim()
     {
-        int iIndex = 0;
+        int index = 0;
         while (true)
         {
-            if (iIndex == Glows.Count)
+            if (index == Glows.Count)
             {
                 Glows[0].enabled = false;
                 yield return new WaitForSeconds(Seconds);
@@ -24,12 +24,12 @@ public class Slaqner : MonoBehaviour
                     glow.enabled = false;
                     yield return null;
                 }
-                iIndex = 0;
+                index = 0;
             }
 
-            Glows[iIndex].enabled = true;
+            Glows[index].enabled = true;
 
-            iIndex++;
+            index++;
             yield return new WaitForSeconds(Seconds);
         }
     }
